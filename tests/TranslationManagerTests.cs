@@ -1,6 +1,8 @@
 using IXVEVO.JALRAREN.Utils.MgrTran;
 
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 // TranslationManager is static: its tests must not run side by side.
@@ -28,6 +30,46 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran.Tests
 
             TranslationManager.SetActiveLanguageBasedOnNativeName("Klingon");
             Assert.Equal("en-US", TranslationManager.ActiveLanguage);
+        }
+
+        [Fact]
+        public void DisplayMessageFallsBackToEnglishThenToTheKey()
+        {
+            TranslationManager.ActiveLanguage = "de-DE";
+
+            Assert.Equal("Abbrechen", TranslationManager.GetDisplayMessage("Label_Cancel"));
+            Assert.Equal("Menu About", TranslationManager.GetDisplayMessage("Label_Menu_About"));
+            Assert.Equal("No_Such_Key", TranslationManager.GetDisplayMessage("No_Such_Key"));
+        }
+
+        [Fact]
+        public void PrefixSearchesIgnoreCaseAndAnEmptyPrefixFindsNothing()
+        {
+            TranslationManager.ActiveLanguage = "en-US";
+
+            Dictionary<string, string> messages = TranslationManager.GetMessagesThatContainPrefix("LABEL_TAB_");
+            Assert.Equal(3, messages.Count);
+            Assert.Equal("Tab Info", messages["Label_Tab_Info"]);
+            Assert.Equal(new[] { "Label_Tab_Info", "Label_Tab_Troubleshooting", "Label_Tab_Updates" },
+                TranslationManager.GetMessageIDsWithPrefix("label_tab_").OrderBy(id => id));
+
+            Assert.Empty(TranslationManager.GetMessagesThatContainPrefix(""));
+            Assert.Empty(TranslationManager.GetMessageIDsWithPrefix(""));
+        }
+
+        [Fact]
+        public void LocalizedResourceSwitchesToTheReturnCodes()
+        {
+            string startResource = TranslationManager.LocalizedResource;
+            try
+            {
+                TranslationManager.LocalizedResource = "IXVEVO.JALRAREN.Utils.MgrTran.Resources.JALRAREN.CDXTRStrings";
+                Assert.Equal("Return code 000001", TranslationManager.GetDisplayMessage("JALRARENReturnCode_000001"));
+            }
+            finally
+            {
+                TranslationManager.LocalizedResource = startResource;
+            }
         }
     }
 }
