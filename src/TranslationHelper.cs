@@ -316,10 +316,8 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
 
             foreach (XmlNode existingElement in doc.SelectNodes("root/data"))
             {
-                // The check compares the key with each data element's inner text, which is its
-                // value text and not its name attribute, so an entry is skipped when some value
-                // already equals the key.
-                if (existingElement.InnerText.Equals(key))
+                // An entry whose name already equals the key is not added again.
+                if (existingElement.Attributes["name"].Value.Equals(key))
                     return;
             }
 

@@ -227,20 +227,14 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         public static void EmptyResourceXMLFile(string path)
         {
             logger.Dbg3(0, "Entering EmptyResourceXMLFile()");
-            string emptyContents = "";
             string msg = "";
             try
             {
-
-                if (!File.Exists(path))
+                // The file, created if missing, is left as the empty resource template.
+                using (Stream emptyContents = Assembly.GetExecutingAssembly().GetManifestResourceStream("Data.Empty.resw"))
+                using (FileStream file = File.Create(path))
                 {
-                    msg = "The resource file " + path + " doesn't exist";
-                }
-                else
-                {
-                    // The file is left at zero bytes, which is not valid XML, so a later
-                    // XmlDocument.Load of it throws.
-                    System.IO.File.WriteAllText(path, emptyContents);
+                    emptyContents.CopyTo(file);
                 }
             }
             catch (Exception e)
@@ -264,8 +258,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             doc.XmlResolver = null;
             if (!File.Exists(resourcePath))
             {
-                // A file created this way is empty, so the Load below fails. The catch logs it and
-                // nothing is added.
+                // A missing file is created from the empty resource template.
                 EmptyResourceXMLFile(resourcePath);
             }
             try
@@ -274,9 +267,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
 
                 foreach (XmlNode existingElement in doc.SelectNodes("root/data"))
                 {
-                    // As in TranslationHelper, the key is compared with the value text of each
-                    // entry and not with its name attribute.
-                    if (existingElement.InnerText.Equals(key))
+                    if (existingElement.Attributes["name"].Value.Equals(key))
                         return;
                 }
 
@@ -321,10 +312,9 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             {
                 List<KeyValuePair<string, string>> masterList = new List<KeyValuePair<string, string>>();
 
-                // The lookup always uses ActiveLanguage, not the culture from the loop, so every
-                // culture gets the same messages. Each keyVal's Value is the lookup key and its
-                // Key is kept as the result key.
-                Dictionary<string, string> resourceDict = GetLocalizedContent();
+                // Each culture's messages are looked up in that culture. Each keyVal's Value is the
+                // lookup key and its Key is kept as the result key.
+                Dictionary<string, string> resourceDict = FillResourceDictionary(ResourceManager.GetResourceSet(CultureInfo.CreateSpecificCulture(culture), true, true));
                 logger.Dbg2(0, String.Format("Localized message count:{0}", resourceDict.Count));
 
                 foreach (KeyValuePair<string, string> keyVal in keyVals)

@@ -2,7 +2,9 @@ using IXVEVO.JALRAREN.Utils.MgrTran;
 
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 
 // TranslationManager is static: its tests must not run side by side.
@@ -70,6 +72,64 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran.Tests
             {
                 TranslationManager.LocalizedResource = startResource;
             }
+        }
+
+        [Fact]
+        public void TranslationsAreLookedUpInEachLanguage()
+        {
+            TranslationManager.ActiveLanguage = "de-DE";
+            List<KeyValuePair<string, string>> keyVals = new List<KeyValuePair<string, string>>
+            {
+                new KeyValuePair<string, string>("cancel", "Label_Cancel"),
+                new KeyValuePair<string, string>("unknown", "No_Such_Key")
+            };
+
+            Dictionary<string, List<KeyValuePair<string, string>>> translations = TranslationManager.GetTranslations(keyVals, "");
+
+            Assert.Equal("Abbrechen", translations["de-DE"][0].Value);
+            Assert.Equal("Cancel", translations["en-US"][0].Value);
+            Assert.Equal("cancel", translations["en-US"][0].Key);
+            Assert.Equal("No_Such_Key", translations["de-DE"][1].Value);
+        }
+
+        [Fact]
+        public void ResourceFileIsCreatedEmptiedAndGetsEachKeyOnce()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".resx");
+            try
+            {
+                TranslationManager.AddToXML(path, "Label_Cancel", "Abbrechen");
+                TranslationManager.AddToXML(path, "Label_Cancel", "Abbrechen");
+                TranslationManager.AddToXML(path, "Abbrechen", "Cancel");
+                Assert.Equal(new[] { "Label_Cancel", "Abbrechen" }, Names(path));
+
+                TranslationManager.EmptyResourceXMLFile(path);
+                Assert.Empty(Names(path));
+                Assert.Equal(4, XElement.Load(path).Elements("resheader").Count());
+
+                TranslationManager.AddToXML(path, "Label_Close", "Schließen");
+                Assert.Equal(new[] { "Label_Close" }, Names(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void AddingToAFileInAMissingFolderLeavesAnError()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "TRStrings.resx");
+
+            TranslationManager.AddToXML(path, "Label_Cancel", "Abbrechen");
+
+            Assert.Equal("Error", TranslationManager.ResultItem.Level);
+            Assert.StartsWith("Couldn't add xml node", TranslationManager.ResultItem.Message);
+        }
+
+        private static IEnumerable<string> Names(string path)
+        {
+            return XElement.Load(path).Elements("data").Select(e => (string)e.Attribute("name"));
         }
     }
 }
