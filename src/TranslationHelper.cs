@@ -91,27 +91,23 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         {
             logger.Dbg3(0,"Entering IsNewContent()");
             bool resp = false;
-            if (ResourceMrg == null)
+            try
             {
-                try
-                {
-                    // The manager is created only on the first call; after that ResourceMrg is no
-                    // longer null, the whole block is skipped and the method returns false for
-                    // every later value.
+                // The manager is created on the first call only; every value is looked up.
+                if (ResourceMrg == null)
                     ResourceMrg = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
-                    // The culture is built from an empty name and only resource sets that are
-                    // already present are looked at, because tryParents is false.
-                    if (ResourceMrg.GetResourceSet(CultureInfo.CreateSpecificCulture(""), true, false).GetString(value) == null)
-                        resp = true;
-                }
-                catch (Exception e)
-                {
-                    ResultItem = logger.Error(0, "Couldn't check if it is new content due to " + e.Message);
-
-                    // A lookup that fails is treated as new content, so the value is queued for
-                    // translation rather than being dropped.
+                // The culture is built from an empty name and only resource sets that are
+                // already present are looked at, because tryParents is false.
+                if (ResourceMrg.GetResourceSet(CultureInfo.CreateSpecificCulture(""), true, false).GetString(value) == null)
                     resp = true;
-                }
+            }
+            catch (Exception e)
+            {
+                ResultItem = logger.Error(0, "Couldn't check if it is new content due to " + e.Message);
+
+                // A lookup that fails is treated as new content, so the value is queued for
+                // translation rather than being dropped.
+                resp = true;
             }
             return resp;
         }
