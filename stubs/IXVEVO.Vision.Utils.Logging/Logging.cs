@@ -78,6 +78,7 @@ namespace IXVEVO.Vision.Utils.Logging
             this.name = name;
             this.logPath = logPath.Replace('\\', Path.DirectorySeparatorChar);
             moduleCode = code;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(this.logPath)));
         }
 
         public LogItem Dbg3(int code, string message)
@@ -100,7 +101,6 @@ namespace IXVEVO.Vision.Utils.Logging
             LogItem item = new LogItem(level, moduleCode + code, message);
             lock (fileLock)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(logPath)));
                 File.AppendAllText(logPath, String.Format("{0:O}\t{1}\t{2}\t{3}\t{4}{5}",
                     DateTime.Now, item.Level, item.Code, name, item.Message, Environment.NewLine));
             }
