@@ -77,7 +77,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         {
             logger.Dbg3(0,"Entering InitializeGlobalContext()");
             // Empty out the generated resources
-            EmptyResourceXMLFile(path + "Resources.TRStrings.resx");
+            EmptyResourceXMLFile(path + "\\Resources.TRStrings.resx");
             // make sure that the currnt file is there and empty
             EmptyResourceXMLFile(path + "\\FullContent.resx");
          }
@@ -184,7 +184,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             {
                 // en-US and the invariant culture, whose name is empty, are left out, since they
                 // are the source language and not a translation target.
-                if (culture.ToString().Length > 0 && culture != System.Globalization.CultureInfo.CreateSpecificCulture("en-US"))
+                if (culture.ToString().Length > 0 && culture.Name != "en-US")
                 {
                     try
                     {
@@ -260,9 +260,9 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
                 string resourcePath = projectPath + "\\Resources\\" + resourceName;
 
                 string translation;
-                // reverseLookup[value] throws KeyNotFoundException if the value is missing from
-                // the English file. This happens outside the try, so it escapes to the caller.
-                string strMessage = testName + "," + culture.ToString() + "," + reverseLookup[value] + "," + value;
+                // A value missing from the English file is listed under its own key; its
+                // reverseLookup[value] below throws inside the try, so it is reported untranslated.
+                string strMessage = testName + "," + culture.ToString() + "," + reverseLookup.GetValueOrDefault(value, key) + "," + value;
 
                 try
                 {

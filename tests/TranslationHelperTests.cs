@@ -32,7 +32,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran.Tests
         public void TranslateWritesTranslationsListsTheRestAndExportsNewContent()
         {
             WriteResx(projectPath + "\\Resources\\TRStrings.en.resx",
-                ("Label_New", "Brand new"), ("Label_Cancel", "Cancel"), ("Label_Flash", "Flash"), ("Label_Other", "Other new"));
+                ("Label_New", "Brand new"), ("Label_Cancel", "Cancel"), ("Button_Cancel", "Cancel"), ("Label_Flash", "Flash"), ("Label_Other", "Other new"));
             TranslationHelper helper = new TranslationHelper(projectPath, "test");
             StringWriter console = new StringWriter();
             TextWriter startOut = Console.Out;
@@ -44,6 +44,8 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran.Tests
                 {
                     helper.Translate(entry.Key, entry.Value);
                 }
+                // A translated value that the English file lacks is listed, not thrown.
+                Assert.False(helper.Translate("Label_Close", "Close"));
                 helper.ExportNewContent();
             }
             finally
@@ -52,9 +54,10 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran.Tests
             }
 
             Assert.Equal(new[] { ("Label_Cancel", "Abbrechen") }, Entries(projectPath + "\\Resources\\TRStrings.de.resx"));
-            Assert.Equal("test,de,Label_Flash,Flash", console.ToString().Trim());
+            Assert.Equal(new[] { "Value already defined:Cancel", "test,de,Label_Flash,Flash", "test,de,Label_Close,Close" },
+                console.ToString().Trim().Split(Environment.NewLine));
             Assert.Equal(new[] { ("Brand new", "Brand new"), ("Other new", "Other new") }, Entries(projectPath + "\\..\\TRStrings.resx"));
-            Assert.Equal(new[] { "Brand new", "Cancel", "Flash", "Other new" },
+            Assert.Equal(new[] { "Brand new", "Cancel", "Flash", "Other new", "Close" },
                 Entries(projectPath + "\\..\\FullContent.resx").Select(e => e.Item1));
         }
 
@@ -69,13 +72,13 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran.Tests
         [Fact]
         public void InitializeGlobalContextLeavesEmptyTemplates()
         {
-            string path = folder + Path.DirectorySeparatorChar;
-            WriteResx(path + "Resources.TRStrings.resx", ("Label_Cancel", "Cancel"));
+            string path = Path.Combine(folder, "gen");
+            WriteResx(path + "\\Resources.TRStrings.resx", ("Label_Cancel", "Cancel"));
             WriteResx(path + "\\FullContent.resx", ("Cancel", "Cancel"));
 
             new TranslationHelper(projectPath, "test").InitializeGlobalContext(path);
 
-            foreach (string file in new[] { path + "Resources.TRStrings.resx", path + "\\FullContent.resx" })
+            foreach (string file in new[] { path + "\\Resources.TRStrings.resx", path + "\\FullContent.resx" })
             {
                 Assert.Empty(Entries(file));
                 Assert.Equal(4, XElement.Load(file).Elements("resheader").Count());
