@@ -119,9 +119,8 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
                 {
                     try
                     {
-                        // Creating the manager also resets resourceCulture from ActiveLanguage,
-                        // which undoes any value set earlier through the Culture property.
-                        resourceCulture = new CultureInfo(ActiveLanguage);
+                        // A culture set earlier through the Culture property is kept.
+                        resourceCulture = resourceCulture ?? new CultureInfo(ActiveLanguage);
                         rsManager = new ResourceManager(localizedResource, Assembly.GetExecutingAssembly());
                     }
                     catch (Exception e)
@@ -446,9 +445,9 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             IList<string> messageIDs = new List<string>();
             if (!String.IsNullOrEmpty(incomingPrefix))
             {
-                // Unlike the other lookups this uses the OS UI culture and not ActiveLanguage. A
-                // null idPrefix throws at ToLower above.
-                foreach (DictionaryEntry entry in ResourceManager.GetResourceSet(CultureInfo.CurrentUICulture, true, true))
+                // As in the other lookups, IDs come from ActiveLanguage. A null idPrefix throws at
+                // ToLower above.
+                foreach (DictionaryEntry entry in ResourceManager.GetResourceSet(CultureInfo.CreateSpecificCulture(ActiveLanguage), true, true))
                 {
                     if (((string)entry.Key).Length >= incomingPrefix.Length)
                     {

@@ -2,8 +2,10 @@ using IXVEVO.JALRAREN.Utils.MgrTran;
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using Xunit;
 
@@ -42,6 +44,17 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran.Tests
             Assert.Equal("Abbrechen", TranslationManager.GetDisplayMessage("Label_Cancel"));
             Assert.Equal("Menu About", TranslationManager.GetDisplayMessage("Label_Menu_About"));
             Assert.Equal("No_Such_Key", TranslationManager.GetDisplayMessage("No_Such_Key"));
+        }
+
+        [Fact]
+        public void CultureChosenBeforeTheFirstLookupIsKept()
+        {
+            TranslationManager.ActiveLanguage = "en-US";
+            // As in a new process, the resource manager is not made yet.
+            typeof(TranslationManager).GetField("rsManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            TranslationManager.Culture = new CultureInfo("de-DE");
+
+            Assert.Equal("Abbrechen", TranslationManager.GetDisplayMessage("Label_Cancel"));
         }
 
         [Fact]
