@@ -20,7 +20,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         private static ILogger logger = new LoggerEngine("IXVEVO.Vision.Utils.MgrTran.TranslationHelper", System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\IXVEVO\JALRAREN\Logs\HPVDLOG.LOG", RtnCMgrTrans.Code);
         private string newContentFile = "";
         private string fullContentFile = "";
-        private ResourceManager ResourceMrg;
+        private ResourceManager rsManager;
         /// <summary>
         /// ReverseLookup is a dictionary mapping content to a resource key.
         /// Because of this relationship, it maintains the uniqueness of content by
@@ -94,11 +94,11 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             try
             {
                 // The manager is created on the first call only; every value is looked up.
-                if (ResourceMrg == null)
-                    ResourceMrg = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
+                if (rsManager == null)
+                    rsManager = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
                 // The culture is built from an empty name and only resource sets that are
                 // already present are looked at, because tryParents is false.
-                if (ResourceMrg.GetResourceSet(CultureInfo.CreateSpecificCulture(""), true, false).GetString(value) == null)
+                if (rsManager.GetResourceSet(CultureInfo.CreateSpecificCulture(""), true, false).GetString(value) == null)
                     resp = true;
             }
             catch (Exception e)
@@ -176,7 +176,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             
             supportedCultures = new List<System.Globalization.CultureInfo>();
             string msg = "";
-            ResourceManager ResourceManager = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
+            ResourceManager resourceManager = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
             // Every known culture is tried against the embedded resources; a culture counts as
             // supported only if a resource set for it can be loaded without falling back to a
             // parent.
@@ -188,7 +188,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
                 {
                     try
                     {
-                        if (ResourceManager.GetResourceSet(culture, true, false) != null)
+                        if (resourceManager.GetResourceSet(culture, true, false) != null)
                         {
                             msg = "CULTURE: " + culture.NativeName + " : " + culture.EnglishName + " : " + culture.Name;
                             supportedCultures.Add(culture);
@@ -266,11 +266,11 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
 
                 try
                 {
-                    ResourceManager ResourceManager = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
+                    ResourceManager resourceManager = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
                     // GetResourceSet returns null when a culture has no set, and GetString returns
                     // null when a value is missing; either one lands in the catch below and is
                     // reported as untranslated.
-                    translation = ResourceManager.GetResourceSet(culture, true, false).GetString(value);
+                    translation = resourceManager.GetResourceSet(culture, true, false).GetString(value);
                     // Check if the current value was translated
                     if (translation.Length == 0)
                     {
@@ -371,17 +371,17 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         /// <summary>
         /// Parsing reverse lookup content.
         /// </summary>
-        /// <param name="XmlFile"></param>
+        /// <param name="xmlFile"></param>
         /// <param name="map"></param>
-        public void PopulateReverseLookupFromXML(string XmlFile, Dictionary<string, string> map)
+        public void PopulateReverseLookupFromXML(string xmlFile, Dictionary<string, string> map)
         {
             logger.Dbg3(0,"Entering PopulateReverseLookupFromXML()");
-            Dictionary<string, string> TestMap = new Dictionary<string, string>();
+            Dictionary<string, string> lowerCaseValues = new Dictionary<string, string>();
             // The caller's map is cleared before it is filled again, so only the entries from this
             // file are left in it.
             map.Clear();
 
-            var query = from el in XElement.Load(XmlFile).Elements("data")
+            var query = from el in XElement.Load(xmlFile).Elements("data")
                         select el;
             foreach (var message in query)
             {
@@ -389,13 +389,13 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
                 string value = message.Element("value").Value.ToString();
                 // Duplicates are found without regard to case, so "Save" and "save" count as the
                 // same; only the first spelling and its key are kept.
-                if (TestMap.ContainsKey(value.ToLower()))
+                if (lowerCaseValues.ContainsKey(value.ToLower()))
                 {
                     Console.WriteLine("Value already defined:" + value);
                 }
                 else
                 {
-                    TestMap.Add(value.ToLower(), value);
+                    lowerCaseValues.Add(value.ToLower(), value);
                     map.Add(value, key);
                 }
             }

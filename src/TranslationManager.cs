@@ -208,15 +208,15 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         {
             logger.Dbg3(0, "Entering FillResourceDictionary()");
 
-            Dictionary<string, string> EnUSMap = new Dictionary<string, string>();
+            Dictionary<string, string> contentMap = new Dictionary<string, string>();
 
             // Getting key value pairs from resource file.
             foreach (System.Collections.DictionaryEntry entry in localContent)
             {
-                EnUSMap.Add(entry.Key.ToString(), entry.Value.ToString());
+                contentMap.Add(entry.Key.ToString(), entry.Value.ToString());
             }
 
-            return EnUSMap;
+            return contentMap;
         }
 
         /// <summary>
