@@ -17,7 +17,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
     /// </summary>
     class TranslationHelper
     {
-        private static ILogger logger = new LoggerEngine("IXVEVO.Vision.Utils.MgrTran.TranslationHelper", System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\IXVEVO\JALRAREN\Logs\HPVDLOG.LOG", RtnCMgrTrans.Code);
+        private static ILogger logger = new LoggerEngine("IXVEVO.Vision.Utils.MgrTran.TranslationHelper", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\IXVEVO\JALRAREN\Logs\HPVDLOG.LOG", RtnCMgrTrans.Code);
         private string newContentFile = "";
         private string fullContentFile = "";
         private ResourceManager rsManager;
@@ -38,7 +38,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         /// </summary>
         private Dictionary<string, string> fullContent = new Dictionary<string, string>();
 
-        List<System.Globalization.CultureInfo> supportedCultures;
+        List<CultureInfo> supportedCultures;
 
         string projectPath;
         string testName;
@@ -166,7 +166,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         /// on compile directory.
         /// </summary>
         /// <returns></returns>
-        private List<System.Globalization.CultureInfo> GetCultures()
+        private List<CultureInfo> GetCultures()
         {
             logger.Dbg3(0,"Entering GetCultures()");
             // The culture list is worked out once for each instance and then reused, so resource
@@ -174,13 +174,13 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             if (supportedCultures != null)
                 return supportedCultures;
             
-            supportedCultures = new List<System.Globalization.CultureInfo>();
+            supportedCultures = new List<CultureInfo>();
             string msg = "";
             ResourceManager resourceManager = new ResourceManager("Resources.TRStrings", Assembly.GetExecutingAssembly());
             // Every known culture is tried against the embedded resources; a culture counts as
             // supported only if a resource set for it can be loaded without falling back to a
             // parent.
-            foreach (System.Globalization.CultureInfo culture in CultureInfo.GetCultures(CultureTypes.AllCultures))
+            foreach (CultureInfo culture in CultureInfo.GetCultures(CultureTypes.AllCultures))
             {
                 // en-US and the invariant culture, whose name is empty, are left out, since they
                 // are the source language and not a translation target.
@@ -229,7 +229,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             ImportContent(fullContentFile);
 
             //empty out all unsupported cultures resource strings
-            foreach (System.Globalization.CultureInfo culture in GetCultures())
+            foreach (CultureInfo culture in GetCultures())
             {
                 // Every supported culture file is reset to empty here, so translations are written
                 // again from nothing on each run.
@@ -253,7 +253,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
 
             // Create path and append Resoruces.TRStrings.resx
             // Ex: Build directory \Resources\Resources.TRStrings.resx
-            foreach (System.Globalization.CultureInfo culture in GetCultures())
+            foreach (CultureInfo culture in GetCultures())
             {
 
                 resourceName = "TRStrings." + culture.ToString() + ".resx";
@@ -385,8 +385,8 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
                         select el;
             foreach (var message in query)
             {
-                string key = message.Attribute("name").Value.ToString();
-                string value = message.Element("value").Value.ToString();
+                string key = message.Attribute("name").Value;
+                string value = message.Element("value").Value;
                 // Duplicates are found without regard to case, so "Save" and "save" count as the
                 // same; only the first spelling and its key are kept.
                 if (lowerCaseValues.ContainsKey(value.ToLower()))
@@ -465,8 +465,8 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
                         select el;
             foreach (var message in query)
             {
-                string key = message.Attribute("name").Value.ToString();
-                string value = message.Element("value").Value.ToString();
+                string key = message.Attribute("name").Value;
+                string value = message.Element("value").Value;
                 // Add throws if a name appears twice in the file.
                 resp.Add(key, value);
             }
@@ -484,7 +484,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
 
             // If the file is missing, an empty template is created in its place so that later
             // AddToXML calls can load it.
-            if (!System.IO.File.Exists(contentFile))
+            if (!File.Exists(contentFile))
             {
                 EmptyResourceXMLFile(contentFile);
                 return;
@@ -495,8 +495,8 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             // malformed file throws here.
             foreach (var message in query)
             {
-                string key = message.Attribute("name").Value.ToString();
-                string value = message.Element("value").Value.ToString();
+                string key = message.Attribute("name").Value;
+                string value = message.Element("value").Value;
             }
         }
 

@@ -19,7 +19,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
     /// </summary>
     public class TranslationManager
     {
-        private static ILogger logger = new LoggerEngine("IXVEVO.Vision.Utils.MgrTran.TranslationManager", System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\IXVEVO\JALRAREN\Logs\HPVDLOG.LOG", RtnCMgrTrans.Code);
+        private static ILogger logger = new LoggerEngine("IXVEVO.Vision.Utils.MgrTran.TranslationManager", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\IXVEVO\JALRAREN\Logs\HPVDLOG.LOG", RtnCMgrTrans.Code);
 
         ///<summary>
         /// Default location of the translated resource
@@ -138,7 +138,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         /// Get the current culture in use by the TranslationManager
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Advanced)]
-        public static System.Globalization.CultureInfo Culture
+        public static CultureInfo Culture
         {
             get
             {
@@ -163,10 +163,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             ResourceManager rsManager = ResourceManager;
             ResourceSet localContent = null;
 
-            // By default, language will be English.
-            string language = defaultLanguage;
-
-            language = ActiveLanguage;
+            string language = ActiveLanguage;
 
             ResultItem = logger.Dbg2(0, String.Format("CurrentUICulture:{0}", language));
 
@@ -211,7 +208,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             Dictionary<string, string> contentMap = new Dictionary<string, string>();
 
             // Getting key value pairs from resource file.
-            foreach (System.Collections.DictionaryEntry entry in localContent)
+            foreach (DictionaryEntry entry in localContent)
             {
                 contentMap.Add(entry.Key.ToString(), entry.Value.ToString());
             }
@@ -226,7 +223,6 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         public static void EmptyResourceXMLFile(string path)
         {
             logger.Dbg3(0, "Entering EmptyResourceXMLFile()");
-            string msg = "";
             try
             {
                 // The file, created if missing, is left as the empty resource template.
@@ -238,8 +234,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             }
             catch (Exception e)
             {
-                msg = "Couldn't empty resource file " + path + " due to " + e.Message;
-                ResultItem = logger.Error(0, msg);
+                ResultItem = logger.Error(0, "Couldn't empty resource file " + path + " due to " + e.Message);
             }
         }
 
@@ -318,13 +313,13 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
 
                 foreach (KeyValuePair<string, string> keyVal in keyVals)
                 {
-                    string key = keyVal.Value.ToString();
+                    string key = keyVal.Value;
                     // If no translation is found, the key itself is returned, so there is always a
                     // message for each entry.
                     string msg = key;
                     if (resourceDict.ContainsKey(key))
                     {
-                        msg = resourceDict[keyVal.Value.ToString()].ToString();
+                        msg = resourceDict[key];
                     }
                     masterList.Add(new KeyValuePair<string, string>(keyVal.Key, msg));
                 }
