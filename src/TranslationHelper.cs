@@ -70,7 +70,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         }
 
         /// <summary>
-        /// This setsInitializes all the global content.
+        /// This initializes all the global content.
         /// </summary>
         /// <param name="path"></param>
         public void InitializeGlobalContext(string path)
@@ -78,7 +78,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
             logger.Dbg3(0,"Entering InitializeGlobalContext()");
             // Empty out the generated resources
             EmptyResourceXMLFile(path + "\\Resources.TRStrings.resx");
-            // make sure that the currnt file is there and empty
+            // make sure that the current file is there and empty
             EmptyResourceXMLFile(path + "\\FullContent.resx");
          }
 
@@ -113,7 +113,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         }
 
         /// <summary>
-        /// Add new sconetn to dictonary to be later exported.
+        /// Add new content to dictionary to be later exported.
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
@@ -251,7 +251,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
 
             bool resp = true;
 
-            // Create path and append Resoruces.TRStrings.resx
+            // Create path and append Resources.TRStrings.resx
             // Ex: Build directory \Resources\Resources.TRStrings.resx
             foreach (CultureInfo culture in GetCultures())
             {

@@ -106,7 +106,7 @@ namespace IXVEVO.JALRAREN.Utils.MgrTran
         }
 
         /// <summary>
-        /// Lazy initialtion of resource manager object.
+        /// Lazy initialization of resource manager object.
         /// If resource manager object has already been created, then return
         /// privately held resource manager object
         /// </summary>
